@@ -153,7 +153,7 @@ namespace MelviRix.Device.GX
                         this.AlarmDetect[i] ? "On" : "Off", this.AlarmOutput[i]);
                     // The output number is appended only when an output terminal is assigned, so
                     // this command has one more field in that case.
-                    if (this.AlarmOutput[i] != OutputTermType.NON)
+                    if (this.AlarmOutput[i] != AlarmOutputType.Off)
                     {
                         line += "," + this.AlarmOutputNo[i];
                     }

@@ -28,17 +28,17 @@ namespace MelviRix.Device.GX
                 //off
                 ParseSkipCh(param);
             }
-            else if (param.Length == 7 && param[4] == GXChannel.ChCalcType.Off.ToString())
+            else if (param.Length == 7 && param[4] == ChCalcType.Off.ToString())
             {
                 //without math
                 ParseDIChWithoutMath(param);
             }
-            else if (param.Length == 8 && param[4] == GXChannel.ChCalcType.Delta.ToString())
+            else if (param.Length == 8 && param[4] == ChCalcType.Delta.ToString())
             {
                 //can use delta
                 ParseDeltaCh(param);
             }
-            else if (param.Length == 11 && param[4] == GXChannel.ChCalcType.Scale.ToString())
+            else if (param.Length == 11 && param[4] == ChCalcType.Scale.ToString())
             {
                 //can use scale
                 ParseScaleCh(param);
@@ -64,11 +64,11 @@ namespace MelviRix.Device.GX
                 // The range-type field is always written as "-" here, whatever RangeType was
                 // parsed.
                 line = string.Format("SRangeDI,{0},{1},{2},{3},{4},{5}", chNo, this.InputType, "-", this.CalcType, min, max);
-                if (this.CalcType == GXChannel.ChCalcType.Delta)
+                if (this.CalcType == ChCalcType.Delta)
                 {
                     line += "," + this.BaseChNo;
                 }
-                else if (this.CalcType == GXChannel.ChCalcType.Scale)
+                else if (this.CalcType == ChCalcType.Scale)
                 {
                     double factor = Math.Pow(10, this.ChInfo.decimalPoint);
                     // Scaled values are re-encoded with the channel's decimal point, e.g. 1.5 with
@@ -91,7 +91,7 @@ namespace MelviRix.Device.GX
 
             // Only Scale and Sqrt channels carry a decimal point. Raw DI counts are always shown
             // as integers.
-            if (this.CalcType == GXChannel.ChCalcType.Scale || this.CalcType == GXChannel.ChCalcType.Sqrt)
+            if (this.CalcType == ChCalcType.Scale || this.CalcType == ChCalcType.Sqrt)
             {
                 deciPos = base.GetDeciPos();
             }
@@ -114,7 +114,7 @@ namespace MelviRix.Device.GX
                 this.InputType = inputType;
             }
             this.RangeType = param[3];
-            GXChannel.ChCalcType calType = GXChannel.ChCalcType.Off;
+            ChCalcType calType = ChCalcType.Off;
             if (Enum.TryParse<ChCalcType>(param[4], true, out calType))
             {
                 this.CalcType = calType;
@@ -131,7 +131,7 @@ namespace MelviRix.Device.GX
             this.ChInfo.max = upper;
             // A channel is marked as ChType.DI only for a plain DI input without math. Other
             // combinations keep the type set earlier.
-            if (inputType == InputType.DI && calType == GXChannel.ChCalcType.Off)
+            if (inputType == InputType.DI && calType == ChCalcType.Off)
             {
                 this.ChInfo.type = (int)ChType.DI;
             }

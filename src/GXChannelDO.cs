@@ -146,7 +146,7 @@ namespace MelviRix.Device.GX
             int.TryParse(param[3], out lower);
             int.TryParse(param[4], out upper);
             OutputEnergizeType energizeType = OutputEnergizeType.Energize;
-            Enum.TryParse<GXChannel.OutputEnergizeType>(param[6], true, out energizeType);
+            Enum.TryParse<OutputEnergizeType>(param[6], true, out energizeType);
             this.EnerizeType = energizeType;
             // The output state range is always 0 to 1. The lower and upper values from the line
             // are kept only as origMin and origMax and as the display min and max.
@@ -166,38 +166,38 @@ namespace MelviRix.Device.GX
             // Shares fields 2 through 6 with the manual layout. Fields 7 through 9 add the action,
             // hold and D/O-off behaviour.
             ParseDOChManual(param);
-            OutputActionType actionType = GXChannel.OutputActionType.And;
-            Enum.TryParse<GXChannel.OutputActionType>(param[7], true, out actionType);
+            OutputActionType actionType = OutputActionType.And;
+            Enum.TryParse<OutputActionType>(param[7], true, out actionType);
             this.ActionType = actionType;
             OutputHoldType holdType = OutputHoldType.Hold;
-            Enum.TryParse<GXChannel.OutputHoldType>(param[8], true, out holdType);
+            Enum.TryParse<OutputHoldType>(param[8], true, out holdType);
             this.HoldType = holdType;
             OutputAlarmOffDOActionType doType = OutputAlarmOffDOActionType.Normal;
-            Enum.TryParse<GXChannel.OutputAlarmOffDOActionType>(param[9], true, out doType);
+            Enum.TryParse<OutputAlarmOffDOActionType>(param[9], true, out doType);
             this.DOActionType = doType;
         }
         //SRangeDO,27(output no.),1(Output type),-36000(lower),-36000(upper), 'unit',0(engy),“500ms”(reflash),1<dooffvalue>,2(Normal)
         private void ParseDOChReAlarm(string[] param)
         {
             ParseDOChManual(param);
-            OutputActionType actionType = GXChannel.OutputActionType.And;
-            Enum.TryParse<GXChannel.OutputActionType>(param[7], true, out actionType);
+            OutputActionType actionType = OutputActionType.And;
+            Enum.TryParse<OutputActionType>(param[7], true, out actionType);
             this.ActionType = actionType;
             // Any interval text other than "500ms" or "1s" falls back to 2s.
             if(param[8] == "500ms")
             {
-                this.ReAlarmInterval = GXChannel.ReAlarmIntervalType.time_500ms;
+                this.ReAlarmInterval = ReAlarmIntervalType.time_500ms;
             }
             else if(param[8] == "1s")
             {
-                this.ReAlarmInterval = GXChannel.ReAlarmIntervalType.time_1s;
+                this.ReAlarmInterval = ReAlarmIntervalType.time_1s;
             }
             else
             {
-                this.ReAlarmInterval = GXChannel.ReAlarmIntervalType.time_2s;
+                this.ReAlarmInterval = ReAlarmIntervalType.time_2s;
             }
             OutputAlarmOffDOActionType doType = OutputAlarmOffDOActionType.Normal;
-            Enum.TryParse<GXChannel.OutputAlarmOffDOActionType>(param[9], true, out doType);
+            Enum.TryParse<OutputAlarmOffDOActionType>(param[9], true, out doType);
             this.DOActionType = doType;
         }   
     }

@@ -138,7 +138,7 @@ namespace MelviRix.Device.GX
                     line += string.Format("SAlarmMath,{0},{1},{2},{3},{4},{5},{6}",
                         chNo, i + 1, "On", AlarmHelper.GetAlarmTypeLable((AlarmType)type).ToUpper(), value,
                         this.AlarmDetect[i] ? "On" : "Off", this.AlarmOutput[i]);
-                    if (this.AlarmOutput[i] != OutputTermType.NON)
+                    if (this.AlarmOutput[i] != AlarmOutputType.Off)
                     {
                         line += "," + this.AlarmOutputNo[i];
                     }

@@ -29,17 +29,17 @@ namespace MelviRix.Device.GX
                 //off
                 ParseSkipCh(param);
             }
-            else if (param.Length == 8 && param[5] == GXChannel.ChCalcType.Off.ToString())
+            else if (param.Length == 8 && param[5] == ChCalcType.Off.ToString())
             {
                 //without math
                 ParsePulseChWithoutMath(param);
             }
-            else if (param.Length == 9 && param[5] == GXChannel.ChCalcType.Delta.ToString())
+            else if (param.Length == 9 && param[5] == ChCalcType.Delta.ToString())
             {
                 //can use delta
                 ParseDeltaCh(param);
             }
-            else if (param.Length == 12 && param[5] == GXChannel.ChCalcType.Scale.ToString())
+            else if (param.Length == 12 && param[5] == ChCalcType.Scale.ToString())
             {
                 //can use scale
                 ParseScaleCh(param);
@@ -62,11 +62,11 @@ namespace MelviRix.Device.GX
             {
                 line = string.Format("SRangePulse,{0},{1},{2},{3},{4},{5},{6}", chNo, this.InputType, this.RangeType,
                     (this.FilterOn ? "On" : "Off"), this.CalcType, min, max);
-                if (this.CalcType == GXChannel.ChCalcType.Delta)
+                if (this.CalcType == ChCalcType.Delta)
                 {
                     line += "," + this.BaseChNo;
                 }
-                else if (this.CalcType == GXChannel.ChCalcType.Scale)
+                else if (this.CalcType == ChCalcType.Scale)
                 {
                     double factor = Math.Pow(10, this.ChInfo.decimalPoint);
                     int scalemin = (int)(this.ChInfo.min * factor);
@@ -86,7 +86,7 @@ namespace MelviRix.Device.GX
             int deciPos = 0;
 
             // Only Scale and Sqrt channels show decimals. Raw pulse counts are always integers.
-            if (this.CalcType == GXChannel.ChCalcType.Scale || this.CalcType == GXChannel.ChCalcType.Sqrt)
+            if (this.CalcType == ChCalcType.Scale || this.CalcType == ChCalcType.Sqrt)
             {
                 deciPos = base.GetDeciPos();
             }
@@ -107,7 +107,7 @@ namespace MelviRix.Device.GX
             this.RangeType = param[3];
             // The filter is on only when the field is exactly "On".
             this.FilterOn = (param[4] == "On");
-            GXChannel.ChCalcType calType = GXChannel.ChCalcType.Off;
+            ChCalcType calType = ChCalcType.Off;
             if (Enum.TryParse<ChCalcType>(param[5], true, out calType))
             {
                 this.CalcType = calType;

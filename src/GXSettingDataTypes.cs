@@ -348,6 +348,20 @@ namespace MelviRix.Device.GX
         Normal,
         HighSpeed,
         DualInterval,
+        None,
+    }
+
+    /// <summary>
+    /// result of a device read or write
+    /// </summary>
+    public enum GXCommError
+    {
+        OK,
+        NetworkError,
+        UnknownModel,
+        SetScanIntervalError,
+        SetMonitorGroupError,
+        DeviceResponseError,
     }
 
     /// <summary>

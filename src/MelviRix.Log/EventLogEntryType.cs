@@ -1,0 +1,8 @@
+namespace MelviRix.Log
+{
+    public enum EventLogEntryType
+    {
+        Error,
+        Information,
+    }
+}
