@@ -29,8 +29,8 @@ namespace MelviRix.Device.GX
         {
             if (dumpFilePath.Length > 0)
             {
-                this.recvDumpFilePath = dumpFilePath + "\\recv.txt";
-                this.sendDumpFilePath = dumpFilePath + "\\send.txt";
+                this.recvDumpFilePath = Path.Combine(dumpFilePath, "recv.txt");
+                this.sendDumpFilePath = Path.Combine(dumpFilePath, "send.txt");
             }
             else
             {
