@@ -353,6 +353,10 @@ namespace MelviRix.Device.GX
                 {
                     retCode = this.ReadMathChAlarmInfo();
                 }
+                if (retCode == GXCommError.OK)
+                {
+                    retCode = this.ReadMathConstants();
+                }
 
                 this.deviceUnit.CheckMathChannelValidation();
             }
@@ -425,6 +429,14 @@ namespace MelviRix.Device.GX
                     this.WriteCommChTag();
                     this.WriteModbusSetting();
                     this.WriteCommChAlarm();
+                }
+
+                if (this.deviceUnit.IsOptionOn("/MT"))
+                {
+                    this.WriteMathConstants();
+                    this.WriteMathChMinMax();
+                    this.WriteMathChTag();
+                    this.WriteMathChAlarm();
                 }
     
                 this.CloseDumpFile();

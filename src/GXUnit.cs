@@ -250,6 +250,7 @@ namespace MelviRix.Device.GX
             options.Clear();
             subUnits.Clear();
             switches.Clear();
+            mathConstants = null;
             ModbusClientServers = new List<GXModbusClientServer>();
             ModbusClientCommands = new List<GXModbusClientCommand>();
             ModbusClientSetting = new GXModbusClientSetting();

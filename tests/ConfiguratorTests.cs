@@ -86,6 +86,8 @@ namespace MelviRix.Device.GX.Tests
             Assert.Equal("0001+0003", math.MathExpression);
             Assert.Equal(450.0, math.ChInfo.alarmValues[0]);
             Assert.Equal(AlarmOutputType.SW, math.AlarmOutput[0]);
+            Assert.Equal(-0.25, unit.GetMathConstantValue(2));
+            Assert.Equal(100.0, unit.GetMathConstantValue(101));   // SWConst,1
             var comm = unit.GetCommChannelByIndex(1);
             Assert.Equal("Level, tank 2", comm.ChInfo.tagComment);
             Assert.Equal(-50.0, comm.ChInfo.min);
@@ -104,6 +106,10 @@ namespace MelviRix.Device.GX.Tests
             string[] recv = File.ReadAllLines(Path.Combine(dump, "recv.txt"));
             Assert.Contains("STagIO,0001,'Tank, A','T-01'", recv);
             Assert.DoesNotContain(recv, l => l.EndsWith("\t<-"));
+
+            // A second read starts the unit afresh rather than adding to it.
+            Assert.Equal(GXCommError.OK, configurator.ReadDeviceSetting());
+            Assert.Equal(3, configurator.Unit.GetMathConstantNum());
         }
 
         [Fact]
@@ -142,6 +148,7 @@ namespace MelviRix.Device.GX.Tests
             volt.ChInfo.rangeMax = 6.0;
             unit.GetMeasChannel(2).ChInfo.alarmTypes[0] = 1;
             unit.GetMeasChannel(2).ChInfo.alarmValues[0] = 95.5;
+            ((GXChannelMath)unit.GetMathChannelByIndex(0)).MathExpression = "0001-0003";
             var progress = new List<int>();
 
             Assert.Equal(GXCommError.OK, configurator.WriteDeviceSetting(progress.Add));
@@ -157,6 +164,7 @@ namespace MelviRix.Device.GX.Tests
             Assert.Equal(6.0, back.GetMeasChannel(3).ChInfo.rangeMax);
             Assert.Equal(1, back.GetMeasChannel(2).ChInfo.alarmTypes[0]);
             Assert.Equal(95.5, back.GetMeasChannel(2).ChInfo.alarmValues[0]);
+            Assert.Equal("0001-0003", ((GXChannelMath)back.GetMathChannelByIndex(0)).MathExpression);
         }
 
         [Fact]
