@@ -17,7 +17,7 @@ namespace MelviRix.Utility
         /// </summary>
         public static uint Convert(string chNo)
         {
-            string text = chNo.Trim();
+            string text = chNo;
             uint kind = 0;
             if (text.StartsWith("A"))
             {

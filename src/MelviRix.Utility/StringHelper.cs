@@ -59,7 +59,7 @@ namespace MelviRix.Utility
         /// </summary>
         public static string ConvertUtf8ToUnicode(string text)
         {
-            return text ?? "";
+            return text;
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace MelviRix.Utility
         /// </summary>
         public static string ConvertUnicodeToUtf8(string text)
         {
-            return text ?? "";
+            return text;
         }
     }
 }
