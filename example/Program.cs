@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using MelviRix.Data.Core;
-using MelviRix.Device.GX;
 using MelviRix.Device.GX.Stubs;
 using MelviRix.Utility;
 

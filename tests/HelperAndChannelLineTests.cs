@@ -1,4 +1,3 @@
-using MelviRix.Device.GX;
 using MelviRix.Utility;
 using Xunit;
 
