@@ -201,9 +201,9 @@ namespace MelviRix.Device.GX
             for (int i = 0; i < 4; i++)
             {
                 short type = ChInfo.alarmTypes[i];
-                // Inverse of the read scaling: 12.34 with 2 decimals becomes 1234, with the
-                // fraction cut rather than rounded.
-                int value = (int)(ChInfo.alarmValues[i] * decimalTbl);
+                // Inverse of the read scaling: 12.34 with 2 decimals becomes 1234, rounded to the
+                // nearest integer.
+                int value = (int)Math.Round(ChInfo.alarmValues[i] * decimalTbl);
                 uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)ChInfo.no));
 
                 if (type == 0)
@@ -274,9 +274,9 @@ namespace MelviRix.Device.GX
             for (int i = 0; i < 4; i++)
             {
                 short type = ChInfo.alarmTypes[i];
-                // The hysteresis value is truncated back to an integer using the same decimal
+                // The hysteresis value is rounded back to an integer using the same decimal
                 // scaling as on read.
-                int value = (int)(AlarmHys[i] * decimalTbl);
+                int value = (int)Math.Round(AlarmHys[i] * decimalTbl);
                 uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)ChInfo.no));
 
                 if (type != 0)

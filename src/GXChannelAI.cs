@@ -113,12 +113,12 @@ namespace MelviRix.Device.GX
             // Range limits are scaled by the range's decimal position, while the offset and scale
             // use GetDeciPos, so the two can differ.
             double deciTbl = Math.Pow(10.0, rangeInfo.deciPos);
-            int min = (int)(ChInfo.rangeMin * deciTbl);
-            int max = (int)(ChInfo.rangeMax * deciTbl);
+            int min = (int)Math.Round(ChInfo.rangeMin * deciTbl);
+            int max = (int)Math.Round(ChInfo.rangeMax * deciTbl);
 
             int deciPos = GetDeciPos();
             double decimalTbl = Math.Pow(10.0, (double)deciPos);
-            int offset = (int)(Offset * decimalTbl);
+            int offset = (int)Math.Round(Offset * decimalTbl);
 
             string line = "";
             uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)ChInfo.no));
@@ -143,8 +143,8 @@ namespace MelviRix.Device.GX
                 }
                 else if (CalcType == ChCalcType.Scale)
                 {   // scale ch
-                    int scaleMin = (int)(ChInfo.min * decimalTbl);
-                    int scaleMax = (int)(ChInfo.max * decimalTbl);
+                    int scaleMin = (int)Math.Round(ChInfo.min * decimalTbl);
+                    int scaleMax = (int)Math.Round(ChInfo.max * decimalTbl);
 
                     line += string.Format(",{0},{1},{2},'{3}'", ChInfo.decimalPoint, scaleMin, scaleMax, ChInfo.unit);
                     if(InputType == InputType.GS)
@@ -155,8 +155,8 @@ namespace MelviRix.Device.GX
                 }
                 else if (CalcType == ChCalcType.Sqrt)
                 {   // sqrt ch
-                    int scaleMin = (int)(ChInfo.min * decimalTbl);
-                    int scaleMax = (int)(ChInfo.max * decimalTbl);
+                    int scaleMin = (int)Math.Round(ChInfo.min * decimalTbl);
+                    int scaleMax = (int)Math.Round(ChInfo.max * decimalTbl);
                     line += string.Format(",{0},{1},{2},'{3}'", ChInfo.decimalPoint, scaleMin, scaleMax, ChInfo.unit);
                     line += "," + (CutLowSignal ? "On" : "Off");
                     line += "," + CutLowPoint.ToString();
@@ -208,10 +208,10 @@ namespace MelviRix.Device.GX
         /// </summary>
         public bool SetBurnoutType(string line)
         {
-            bool ret = true;
+            bool ret = false;
             string[] param = StringHelper.SplitParamLine(line);
-            // Returns true whatever the line; only a three-field line with a known burnout name
-            // changes the type.
+            // Returns true for a three-field line, and only a known burnout name there changes
+            // the type.
             if (param.Length == 3)
             {
                 ret = true;

@@ -102,12 +102,12 @@ namespace MelviRix.Device.GX
             // must give the same decimal position for values to round-trip.
             GXRangeInfo rangeInfo = GXRangeHelper.FindRangeInfo(true, InputType.ToString(), RangeType);
             double deciTbl = Math.Pow(10.0, rangeInfo.deciPos);
-            int min = (int)(ChInfo.rangeMin * deciTbl);
-            int max = (int)(ChInfo.rangeMax * deciTbl);
+            int min = (int)Math.Round(ChInfo.rangeMin * deciTbl);
+            int max = (int)Math.Round(ChInfo.rangeMax * deciTbl);
 
             int deciPos = GetDeciPos();
             double decimalTbl = Math.Pow(10.0, (double)deciPos);
-            int offset = (int)(Offset * decimalTbl);
+            int offset = (int)Math.Round(Offset * decimalTbl);
 
             string line = "";
             uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)ChInfo.no));
@@ -124,8 +124,8 @@ namespace MelviRix.Device.GX
                 }
                 else if (CalcType == ChCalcType.Scale)
                 {   // scale ch
-                    int scaleMin = (int)(ChInfo.min * decimalTbl);
-                    int scaleMax = (int)(ChInfo.max * decimalTbl);
+                    int scaleMin = (int)Math.Round(ChInfo.min * decimalTbl);
+                    int scaleMax = (int)Math.Round(ChInfo.max * decimalTbl);
 
                     line += string.Format(",{0},{1},{2},'{3}'", ChInfo.decimalPoint, scaleMin, scaleMax, ChInfo.unit);
                     if(InputType == InputType.GS)
@@ -136,8 +136,8 @@ namespace MelviRix.Device.GX
                 }
                 else if (CalcType == ChCalcType.Sqrt)
                 {   // sqrt ch
-                    int scaleMin = (int)(ChInfo.min * decimalTbl);
-                    int scaleMax = (int)(ChInfo.max * decimalTbl);
+                    int scaleMin = (int)Math.Round(ChInfo.min * decimalTbl);
+                    int scaleMax = (int)Math.Round(ChInfo.max * decimalTbl);
                     line += string.Format(",{0},{1},{2},'{3}'", ChInfo.decimalPoint, scaleMin, scaleMax, ChInfo.unit);
                     line += "," + (CutLowSignal ? "On" : "Off");
                     line += "," + CutLowPoint.ToString();
@@ -172,7 +172,7 @@ namespace MelviRix.Device.GX
         /// </summary>
         public bool SetBurnoutType(string line)
         {
-            bool ret = true;
+            bool ret = false;
             string[] param = StringHelper.SplitParamLine(line);
             if (param.Length == 3)
             {
@@ -272,6 +272,7 @@ namespace MelviRix.Device.GX
             ChInfo.decimalPoint = decimalPoint;
             ChInfo.min = min / decimalTbl;
             ChInfo.max = max / decimalTbl;
+            ChInfo.unit = GetParamStringValue(param[11]);
 
             int offset = 0;
             int.TryParse(param[7], out offset);

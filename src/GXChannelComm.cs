@@ -83,10 +83,10 @@ namespace MelviRix.Device.GX
         public override string GetRange()
         {
             double factor = Math.Pow(10, this.ChInfo.decimalPoint);
-            // Scales back to integers, e.g. 123.45 * 100 = 12345. The cast truncates toward zero,
-            // so a value that is not exact in binary can come out one less.
-            long min = (long)(this.ChInfo.min * factor);
-            long max = (long)(this.ChInfo.max * factor);
+            // Scales back to integers, e.g. 123.45 * 100 = 12345, rounded to the nearest so a value
+            // that is not exact in binary does not come out one less.
+            long min = (long)Math.Round(this.ChInfo.min * factor);
+            long max = (long)Math.Round(this.ChInfo.max * factor);
 
             if (min < RangeMin)
             {
@@ -138,7 +138,7 @@ namespace MelviRix.Device.GX
                 short type = this.ChInfo.alarmTypes[i];
                 // The alarm value uses the same decimal scaling as the range, e.g. 12.5 with
                 // decimalPoint 1 becomes 125.
-                int value = (int)(this.ChInfo.alarmValues[i] * factor);
+                int value = (int)Math.Round(this.ChInfo.alarmValues[i] * factor);
                 uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)this.ChInfo.no));
                 if (type == (int)AlarmType.NONE)
                 {

@@ -73,8 +73,8 @@ namespace MelviRix.Device.GX
                     double factor = Math.Pow(10, this.ChInfo.decimalPoint);
                     // Scaled values are re-encoded with the channel's decimal point, e.g. 1.5 with
                     // decimalPoint 1 becomes 15.
-                    int scalemin = (int)(this.ChInfo.min * factor);
-                    int scalemax = (int)(this.ChInfo.max * factor);
+                    int scalemin = (int)Math.Round(this.ChInfo.min * factor);
+                    int scalemax = (int)Math.Round(this.ChInfo.max * factor);
                     line += string.Format(",{0},{1},{2},'{3}'", ChInfo.decimalPoint, scalemin, scalemax, this.ChInfo.unit);
                 }
             }
@@ -163,6 +163,7 @@ namespace MelviRix.Device.GX
             this.ChInfo.decimalPoint = decimalPoint;
             this.ChInfo.min = ScaleMin / factor;
             this.ChInfo.max = ScaleMax / factor;
+            this.ChInfo.unit = GetParamStringValue(param[10]);
         }
     }
 }

@@ -80,8 +80,8 @@ namespace MelviRix.Device.GX
         /// </summary>
         public override string GetRange()
         {
-            int min = (int)this.ChInfo.rangeMin;
-            int max = (int)this.ChInfo.rangeMax;
+            int min = (int)this.ChInfo.origMin;
+            int max = (int)this.ChInfo.origMax;
             string line = "";
             uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)this.ChInfo.no));
             if (OutType == OutputType.Alarm)
@@ -149,7 +149,8 @@ namespace MelviRix.Device.GX
             Enum.TryParse<OutputEnergizeType>(param[6], true, out energizeType);
             this.EnerizeType = energizeType;
             // The output state range is always 0 to 1. The lower and upper values from the line
-            // are kept only as origMin and origMax and as the display min and max.
+            // are kept as origMin and origMax, which GetRange writes back, and as the display min
+            // and max.
             this.ChInfo.rangeMin = 0;
             this.ChInfo.rangeMax = 1;
             this.ChInfo.origMin = lower;

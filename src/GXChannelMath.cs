@@ -86,8 +86,8 @@ namespace MelviRix.Device.GX
             double factor = Math.Pow(10, this.ChInfo.decimalPoint);
             // Unlike the comm channel, no clamping is done here. A value above int range gives an
             // unspecified result when cast.
-            int min = (int)(this.ChInfo.min * factor);
-            int max = (int)(this.ChInfo.max * factor);
+            int min = (int)Math.Round(this.ChInfo.min * factor);
+            int max = (int)Math.Round(this.ChInfo.max * factor);
             
             string line = "";
             uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)this.ChInfo.no)); 
@@ -125,7 +125,7 @@ namespace MelviRix.Device.GX
              for (int i = 0; i < (int)AlarmType.MAXTYPE; i++)
             {
                 short type = this.ChInfo.alarmTypes[i];
-                int value = (int)(this.ChInfo.alarmValues[i] * factor);
+                int value = (int)Math.Round(this.ChInfo.alarmValues[i] * factor);
                 uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)this.ChInfo.no));
                 if (type == (int)AlarmType.NONE)
                 {

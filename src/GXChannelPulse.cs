@@ -69,8 +69,8 @@ namespace MelviRix.Device.GX
                 else if (this.CalcType == ChCalcType.Scale)
                 {
                     double factor = Math.Pow(10, this.ChInfo.decimalPoint);
-                    int scalemin = (int)(this.ChInfo.min * factor);
-                    int scalemax = (int)(this.ChInfo.max * factor);
+                    int scalemin = (int)Math.Round(this.ChInfo.min * factor);
+                    int scalemax = (int)Math.Round(this.ChInfo.max * factor);
                     line += string.Format(",{0},{1},{2},'{3}'",  ChInfo.decimalPoint, scalemin, scalemax, this.ChInfo.unit);
                 }
             }
@@ -154,6 +154,7 @@ namespace MelviRix.Device.GX
             this.ChInfo.decimalPoint = decimalPoint;
             this.ChInfo.min = ScaleMin / factor;
             this.ChInfo.max = ScaleMax / factor;
+            this.ChInfo.unit = GetParamStringValue(param[11]);
         }
     }
 }

@@ -65,6 +65,33 @@ namespace MelviRix.Device.GX.Tests
         }
 
         [Fact]
+        public void ScaledValuesAndUnitsAreWrittenBackAsRead()
+        {
+            // 0.29 and 0.57 are not exact in binary: times 100 they fall just below 29 and 57.
+            var current = new GXChannelAICurrent(4);
+            current.Initialize();
+            Assert.True(current.SetRange("SRangeAICurrent,4,Current,0-20mA,Scale,0,20000,29,2,29,57,'L/h'"));
+            Assert.Equal("SRangeAICurrent,4,Current,0-20mA,Scale,0,20000,29,2,29,57,'L/h'", current.GetRange());
+
+            var di = new GXChannelDI(102);
+            di.Initialize();
+            Assert.True(di.SetRange("SRangeDI,102,DI,-,Scale,0,1,2,29,57,'pcs'"));
+            Assert.Equal("SRangeDI,102,DI,-,Scale,0,1,2,29,57,'pcs'", di.GetRange());
+
+            var comm = new GXChannelComm((int)ChannelNoHelper.Convert("C003"));
+            comm.Initialize();
+            Assert.True(comm.SetRange("SRangeCom,3,On,2,-29,57,''"));
+            Assert.True(comm.SetAlarmInfo("SAlarmCom,3,1,On,H,29,Off,Off"));
+            Assert.Equal("SRangeCom,3,On,2,-29,57,''", comm.GetRange());
+            Assert.StartsWith("SAlarmCom,3,1,On,H,29,Off,Off;", comm.GetAlarmInfo());
+
+            var manual = new GXChannelDO(203);
+            manual.Initialize();
+            Assert.True(manual.SetRange("SRangeDO,203,Manual,36000,0,'',Energize"));
+            Assert.Equal("SRangeDO,203,Manual,36000,0,'',Energize", manual.GetRange());
+        }
+
+        [Fact]
         public void MathAndCommAlarmsAreWrittenBackAsRead()
         {
             var math = new GXChannelMath((int)ChannelNoHelper.Convert("A001"));
