@@ -14,7 +14,7 @@ namespace MelviRix.Device.GX
 
         /// <summary>
         /// Only commInterval and Used are serialized, so wait time and keep-alive settings fall
-        /// back to their defaults after a restore.
+        /// back to their defaults after a restore (SetDeserializeDefault).
         /// </summary>
         [DataMember]
         private IntervalType commInterval;
@@ -124,6 +124,18 @@ namespace MelviRix.Device.GX
             KeepConnected = false;
             KeepConnectedTime = 1;
             
+        }
+
+        public static GXModbusClientSetting Clone(GXModbusClientSetting other)
+        {
+            return (GXModbusClientSetting)other.MemberwiseClone();
+        }
+
+        [OnDeserializing]
+        void SetDeserializeDefault(StreamingContext sc)
+        {
+            WaitTime = IntervalType.time_2min;
+            KeepConnectedTime = 1;
         }
 
         /// <summary>

@@ -32,8 +32,8 @@ namespace MelviRix.Device.GX
         [DataMember]
         protected List<GXModule> modules = new List<GXModule>();
         /// <summary>
-        /// Not a DataMember, so installed modules are not serialized, and SetDeserializeDefault
-        /// does not recreate this list; after deserialization it can be null.
+        /// Not a DataMember, so installed modules are not serialized; SetDeserializeDefault
+        /// recreates this list empty.
         /// </summary>
         protected List<GXModule> installedModules = new List<GXModule>();
         
@@ -330,8 +330,7 @@ namespace MelviRix.Device.GX
             this.FtpPort = unit.FtpPort;
             // Options are copied first because AddModbusClientServer and AddModbusClientCommand
             // check for /MC. Modbus servers and commands are not cleared first, so entries already
-            // here merge by RegisterNo or CommandNo. ModbusClientSetting ends up shared by
-            // reference with the source unit.
+            // here merge by RegisterNo or CommandNo. ModbusClientSetting is copied, not shared.
             this.Options.Clear();
             for (int i = 0; i < unit.GetOptionNum(); i++) 
             {
@@ -357,7 +356,7 @@ namespace MelviRix.Device.GX
                 this.AddModbusClientCommand(GXModbusClientCommand.Clone(unit.GetModbusClientCommandByIndex(i)));
             }
 
-            this.ModbusClientSetting = unit.ModbusClientSetting;
+            this.ModbusClientSetting = GXModbusClientSetting.Clone(unit.ModbusClientSetting);
         }
 
         public int GetVersionNo() 
@@ -366,12 +365,12 @@ namespace MelviRix.Device.GX
             int vMinor = 0;
             int vState = 0;
 
-            // The substring positions require VersionNo to be at least 8 characters long; a
-            // shorter string, including the empty default set by Initialize, makes Substring
-            // throw.
-            int.TryParse(this.VersionNo.Substring(1, 1), out vMajor);
-            int.TryParse(this.VersionNo.Substring(3, 2), out vMinor);
-            int.TryParse(this.VersionNo.Substring(6, 2), out vState);
+            // The substring positions need 8 characters, so a shorter string, such as the empty
+            // default set by Initialize, is padded and its missing fields count as 0.
+            string version = this.VersionNo.PadRight(8);
+            int.TryParse(version.Substring(1, 1), out vMajor);
+            int.TryParse(version.Substring(3, 2), out vMinor);
+            int.TryParse(version.Substring(6, 2), out vState);
 
             // Packs the version into an int so versions compare numerically: major in bits 24 and
             // up, minor in bits 16 to 23, state in bits 8 to 15, and the low byte always zero. For
@@ -927,13 +926,10 @@ namespace MelviRix.Device.GX
 
                 //! Add used measurement output channel
                 chNum = module.OutputChNum;
-                // Every non-null output channel is collected, whether used or not. This differs
-                // from GetUseChannelCount and MakeGroupCollectChannels, which count only used
-                // outputs.
                 for (int j = 0; j < chNum; j++)
                 {
                     GXChannel channel = module.GetOutputChannel(j);
-                    if (channel != null)
+                    if (channel != null && channel.IsUsed())
                     {
                         ChannelInfo chInfo = (ChannelInfo)channel.ChInfo.Clone();
                         chInfo.decimalPoint = channel.GetDeciPos();
@@ -1587,6 +1583,7 @@ namespace MelviRix.Device.GX
             mathChannels = new List<GXChannel>();
             //! commChannels
             commChannels = new List<GXChannel>();
+            installedModules = new List<GXModule>();
             options = new List<string>();
             subUnits = new List<GXSubUnit>();
             UnitSuffixCode = "";
@@ -1594,6 +1591,7 @@ namespace MelviRix.Device.GX
             VersionNo = "";
             IsCelsius = true;
             SaveSetting = new DataSaveSetting();
+            ModbusClientSetting = new GXModbusClientSetting();
         }
 
         /// <summary>

@@ -21,6 +21,11 @@ namespace MelviRix.Device.GX.Tests
             Assert.Equal(3, unit.GetUseAIChannels().Count);
             Assert.Single(unit.GetUseMathChannels());
             Assert.Equal(2, unit.GetUseCommChannels().Count);
+
+            // An output that is out of use is left out of the list as it is out of the count.
+            unit.GetMeasChannel(206).Valid = false;
+            Assert.Equal(12, unit.MakeCollectChannels().Count);
+            Assert.Equal(12, unit.GetUseChannelCount());
         }
 
         [Fact]
@@ -100,6 +105,12 @@ namespace MelviRix.Device.GX.Tests
             Assert.Equal(800.0, restored.GetMeasChannel(1).ChInfo.alarmValues[0]);
             Assert.Equal("0001+0003", ((GXChannelMath)restored.GetMathChannelByIndex(0)).MathExpression);
             Assert.Equal(unit.GetCommChNum(), restored.GetCommChNum());
+
+            // Installed modules are not saved; the restored unit starts with none and takes new ones.
+            Assert.Equal(0, restored.GetInstalledModuleNum());
+            restored.AddInstalledModule(0, ModuleType.GX90XA_U2, 0, "S5M000101", "R2.01.01", "-");
+            Assert.Equal(1, restored.GetInstalledModuleNum());
+            Assert.Equal(0, new GXUnit().GetVersionNo());
         }
     }
 }
