@@ -22,8 +22,8 @@ namespace MelviRix.Device.GX
         private readonly int MAX_RECORD_CHANNEL_NUM = 1000;
 
         /// <summary>
-        /// With an empty dump path, reads keep no dump. WriteDeviceSetting also depends on the send
-        /// dump file to queue its commands.
+        /// With an empty dump path, reads keep no dump. WriteDeviceSetting queues its commands in
+        /// the send dump file, or in a temporary file that it deletes when the path is empty.
         /// </summary>
         public GXConfigurator(string dumpFilePath = "")
         {
@@ -401,7 +401,9 @@ namespace MelviRix.Device.GX
             // is opened. If one of them fails, nothing else is written.
             if (WriteScanInterval(func))
             {
-                this.OpenDumpFile(sendDumpFilePath);
+                string queuePath = this.sendDumpFilePath.Length > 0 ? this.sendDumpFilePath : Path.GetTempFileName();
+                this.OpenDumpFile(queuePath);
+                bool queueOpened = this.dumpFileWriter != null;
 
                 // Order matters here. Monitor groups and the master group come first. Then every
                 // record slot is cleared before the record interval and channel list are set. Only
@@ -442,10 +444,17 @@ namespace MelviRix.Device.GX
                 this.CloseDumpFile();
 
                 // The send dump file is used as the command queue. Every Write* step above only
-                // appends lines to it through AppendDumpText, and the lines are sent from here. If
-                // the dump path is empty, no writer is opened and nothing is queued. ReadAllLines
-                // is then called on an empty path.
-                string[] lines = System.IO.File.ReadAllLines(sendDumpFilePath);
+                // appends lines to it through AppendDumpText, and the lines are sent from here. A
+                // queue that could not be opened holds nothing, and nothing more is sent.
+                string[] lines = queueOpened ? System.IO.File.ReadAllLines(queuePath) : null;
+                if (queuePath != this.sendDumpFilePath)
+                {
+                    File.Delete(queuePath);
+                }
+                if (!queueOpened)
+                {
+                    retCode = GXCommError.SendDumpFileError;
+                }
                 if (lines != null && lines.Length > 0)
                 {
                     int nCmdSend = 0;
@@ -3725,11 +3734,13 @@ namespace MelviRix.Device.GX
         }
 
         /// <summary>
-        /// An empty path leaves dumpFileWriter null, and every AppendDumpText call then does
-        /// nothing. The file is overwritten, not appended.
+        /// A writer still open from an earlier run is closed first. An empty path leaves
+        /// dumpFileWriter null, and every AppendDumpText call then does nothing. The file is
+        /// overwritten, not appended.
         /// </summary>
         private void OpenDumpFile(string path)
         {
+            this.CloseDumpFile();
             try
             {
                 if (path.Length > 0)

@@ -362,6 +362,7 @@ namespace MelviRix.Device.GX
         SetScanIntervalError,
         SetMonitorGroupError,
         DeviceResponseError,
+        SendDumpFileError,
     }
 
     /// <summary>

@@ -168,6 +168,17 @@ namespace MelviRix.Device.GX.Tests
         }
 
         [Fact]
+        public void WriteWithoutADumpFolderStillSendsTheSettings()
+        {
+            var stub = new RecorderStub(Recorder.Profile());
+            GXConfigurator configurator = Recorder.Read(stub);
+            configurator.Unit.GetMeasChannel(1).ChInfo.tagComment = "No dump";
+
+            Assert.Equal(GXCommError.OK, configurator.WriteDeviceSetting());
+            Assert.Equal("No dump", Recorder.Read(stub).Unit.GetMeasChannel(1).ChInfo.tagComment);
+        }
+
+        [Fact]
         public void RefusedSettingIsDeviceResponseError()
         {
             GXConfigurator configurator = Recorder.Read(new RecorderStub(Recorder.Profile()), Directory.CreateTempSubdirectory().FullName);
