@@ -1829,15 +1829,15 @@ namespace MelviRix.Device.GX
                 {
                     string numStr = unitLines[i].Substring(1, 2);
                     string strModuleStatus = unitLines[i].Substring(5);
-                    int moduleNo = 0;
-                    if (int.TryParse(numStr, out moduleNo) && moduleNo >= 0)
+                    int subUnitNo = 0;
+                    if (int.TryParse(numStr, out subUnitNo) && subUnitNo >= 0)
                     {
                         string[] ss = strModuleStatus.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                         ModuleType installedModuleType = ConvertToModuleType(ss[0]);
                         ModuleType recognizedModuleType = ConvertToModuleType(ss[1]);
 
-                        GXSubUnit subUnit = this.deviceUnit.GetSubUnit(moduleNo);
+                        GXSubUnit subUnit = this.deviceUnit.GetSubUnit(subUnitNo);
 
                         if (ss.Length == 3 && subUnit != null)
                         {
@@ -2058,8 +2058,8 @@ namespace MelviRix.Device.GX
 				GXModule module = deviceUnit.GetModuleByIndex(i);
 
                 // Module mode lines are only queued. They go out later with the batched commands.
-                bool isTC = deviceUnit.IsOptionOn("/MT");
-                string strModeCmd = module.GetModuleMode(isTC);
+                bool mathOption = deviceUnit.IsOptionOn("/MT");
+                string strModeCmd = module.GetModuleMode(mathOption);
                 if (strModeCmd.Length > 0)
                 {
                     this.AppendDumpText(strModeCmd);
@@ -2798,18 +2798,18 @@ namespace MelviRix.Device.GX
 						string[] ss = StringHelper.SplitParamLine(lines[i]);
 						if (ss.Length > 2)
 						{
-                            int num;
-							int.TryParse(ss[1], out num);
+                            int no;
+							int.TryParse(ss[1], out no);
 							double val;
 							double.TryParse(ss[2], out val);
-							this.deviceUnit.AddMathConstant(num, val);
+							this.deviceUnit.AddMathConstant(no, val);
 						}
 					}
 				}
 			}
 
 			// SWConst is queried only on major version 4 or later. Its constants are stored at
-			// num+100 so they stay apart from the SKConst numbers.
+			// their number plus 100 so they stay apart from the SKConst numbers.
 			if (ret && ((this.deviceUnit.GetVersionNo() & 0xFF000000) >= 0x04000000))
 			{
 				command = "SWConst?";
@@ -2824,11 +2824,11 @@ namespace MelviRix.Device.GX
 							string[] ss = StringHelper.SplitParamLine(lines[i]);
 							if (ss.Length > 2)
 							{
-                                int num;
-								int.TryParse(ss[1], out num);
+                                int no;
+								int.TryParse(ss[1], out no);
 								double val;
 								double.TryParse(ss[2], out val);
-                                this.deviceUnit.AddMathConstant(num + 100, val);
+                                this.deviceUnit.AddMathConstant(no + 100, val);
 							}
 						}
 					}
@@ -2856,7 +2856,7 @@ namespace MelviRix.Device.GX
                     double val = 0.0;
                     this.Unit.GetMathConstantByIndex(i, out no, out val);
 
-                    // Numbers above 100 go back out as SWConst with num%100 and are skipped on
+                    // Numbers above 100 go back out as SWConst with no % 100 and are skipped on
                     // firmware below version 4.
                     if (no > 100)
                     {
@@ -2916,8 +2916,8 @@ namespace MelviRix.Device.GX
 				{
 					// Same cap as for math channels, but numbers get a "C" prefix for
 					// communication channels.
-					int maxMathCh = Math.Min(lines.Length - 2, deviceUnit.GetCommChNum());
-					for (int i = 1; i <= maxMathCh; i++)
+					int maxCommCh = Math.Min(lines.Length - 2, deviceUnit.GetCommChNum());
+					for (int i = 1; i <= maxCommCh; i++)
 					{
 						string line = lines[i];
 						string[] ss = StringHelper.SplitParamLine(line);
@@ -2958,8 +2958,8 @@ namespace MelviRix.Device.GX
 				string[] lines = response.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 				if (lines.Length > 2 && lines[0] == "EA" && lines[lines.Length - 1] == "EN")
 				{
-					int maxMathCh = Math.Min(lines.Length - 2, deviceUnit.GetCommChNum());
-					for (int i = 1; i <= maxMathCh; i++)
+					int maxCommCh = Math.Min(lines.Length - 2, deviceUnit.GetCommChNum());
+					for (int i = 1; i <= maxCommCh; i++)
 					{
 						string line = lines[i];
 						string[] ss = StringHelper.SplitParamLine(line);
@@ -3000,8 +3000,8 @@ namespace MelviRix.Device.GX
 				string[] lines = response.Split(new string[] { "\r\n" }, StringSplitOptions.None);
 				if (lines.Length > 2 && lines[0] == "EA" && lines[lines.Length - 1] == "EN")
 				{
-					int maxMathCh = Math.Min(lines.Length - 2, deviceUnit.GetCommChNum());
-					for (int i = 1; i <= maxMathCh; i++)
+					int maxCommCh = Math.Min(lines.Length - 2, deviceUnit.GetCommChNum());
+					for (int i = 1; i <= maxCommCh; i++)
 					{
 						string line = lines[i];
 						string[] ss = StringHelper.SplitParamLine(line);
@@ -3583,14 +3583,14 @@ namespace MelviRix.Device.GX
 		/// </summary>
 		private int GetMainVersionNo(string version)
 		{
-			int cord = 0;
+			int mainVersion = 0;
             int fix = 0;
             if (version.Length > 1 && version[0] == 'R')
             {
                 string[] ss = version.Substring(1).Split('.');
                 if (ss.Length > 0)
                 {
-                    int.TryParse(ss[0], out cord);
+                    int.TryParse(ss[0], out mainVersion);
                 }
                 if (ss.Length > 1)
                 {
@@ -3598,7 +3598,7 @@ namespace MelviRix.Device.GX
                 }
             }
 
-			return cord;
+			return mainVersion;
 		}
 
 		private GXUnit CreateUnit(string type, string suffixCode, string serialNo, string versionNo)

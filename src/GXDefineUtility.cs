@@ -12,37 +12,37 @@ namespace MelviRix.Device.GX
         {
             ModuleType moduleType = ModuleType.GX90XA_U2;
 
-            string[] analyzerLabelArray = moduleTypeStr.Split(new char[] { '-' });
+            string[] moduleInfo = moduleTypeStr.Split(new char[] { '-' });
 
             // A "GX20" prefix maps to GM10, not to a GX20 type.
-            if(analyzerLabelArray[0] == "GX20")
+            if(moduleInfo[0] == "GX20")
             {
                 moduleType = ModuleType.GM10;
             }
-            else if(analyzerLabelArray[0] == "GX90EX")
+            else if(moduleInfo[0] == "GX90EX")
             {
                 moduleType = ModuleType.GX90EX;
             }
-            else if (analyzerLabelArray[0] == "GX90XA")
+            else if (moduleInfo[0] == "GX90XA")
             {
-                if (analyzerLabelArray[2] == "U2") moduleType = ModuleType.GX90XA_U2;
-                else if (analyzerLabelArray[2] == "C1") moduleType = ModuleType.GX90XA_C1;
-                else if (analyzerLabelArray[2] == "L1") moduleType = ModuleType.GX90XA_L1;
-                else if (analyzerLabelArray[2] == "T1") moduleType = ModuleType.GX90XA_T1;
+                if (moduleInfo[2] == "U2") moduleType = ModuleType.GX90XA_U2;
+                else if (moduleInfo[2] == "C1") moduleType = ModuleType.GX90XA_C1;
+                else if (moduleInfo[2] == "L1") moduleType = ModuleType.GX90XA_L1;
+                else if (moduleInfo[2] == "T1") moduleType = ModuleType.GX90XA_T1;
             }
-            else if(analyzerLabelArray[0] == "GX90XD")
+            else if(moduleInfo[0] == "GX90XD")
             {
                 moduleType = ModuleType.GX90XD;
             }
-            else if (analyzerLabelArray[0] == "GX90YD")
+            else if (moduleInfo[0] == "GX90YD")
             {
                 moduleType = ModuleType.GX90YD;
             }
-            else if (analyzerLabelArray[0] == "GX90WD")
+            else if (moduleInfo[0] == "GX90WD")
             {
                 moduleType = ModuleType.GX90WD;
             }
-            else if (analyzerLabelArray[0] == "GX90XP")
+            else if (moduleInfo[0] == "GX90XP")
             {
                 moduleType = ModuleType.GX90XP;
             }

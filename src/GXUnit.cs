@@ -1603,22 +1603,22 @@ namespace MelviRix.Device.GX
         /// <param name="mode">The mode.</param>
         private int GetValidCommChannelNum(string unitType, String suffix, IntervalType interval, UnitMeasMode mode)
         {
-            int num = 0;
+            int validChNum = 0;
             if (IsOptionOn("/MC"))
             {
                 if (mode == UnitMeasMode.Normal)
                 {
                     if (unitType == "GP10" || unitType == "GX10")
                     {
-                        num = 50;
+                        validChNum = 50;
                     }
                     else if (suffix == "-1")
                     {
-                        num = 300;
+                        validChNum = 300;
                     }
                     else if (suffix == "-2")
                     {
-                        num = 500;
+                        validChNum = 500;
                     }
                 }
                 else
@@ -1633,25 +1633,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 1;
+                                    validChNum = 1;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 10;
+                                    validChNum = 10;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 25;
+                                    validChNum = 25;
                                     break;
                                 default:
-                                    num = 50;
+                                    validChNum = 50;
                                     break;
                             }
                         }
@@ -1660,25 +1660,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 3;
+                                    validChNum = 3;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 6;
+                                    validChNum = 6;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 15;
+                                    validChNum = 15;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 30;
+                                    validChNum = 30;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 60;
+                                    validChNum = 60;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 150;
+                                    validChNum = 150;
                                     break;
                                 default:
-                                    num = 300;
+                                    validChNum = 300;
                                     break;
                             }
                         }
@@ -1687,25 +1687,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 10;
+                                    validChNum = 10;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 25;
+                                    validChNum = 25;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 50;
+                                    validChNum = 50;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 100;
+                                    validChNum = 100;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 250;
+                                    validChNum = 250;
                                     break;
                                 default:
-                                    num = 500;
+                                    validChNum = 500;
                                     break;
                             }
                         }
@@ -1717,25 +1717,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 1;
+                                    validChNum = 1;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 12;
+                                    validChNum = 12;
                                     break;
                                 default:
-                                    num = 25;
+                                    validChNum = 25;
                                     break;
                             }
                         }
@@ -1744,25 +1744,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 7;
+                                    validChNum = 7;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 15;
+                                    validChNum = 15;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 30;
+                                    validChNum = 30;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 75;
+                                    validChNum = 75;
                                     break;
                                 default:
-                                    num = 150;
+                                    validChNum = 150;
                                     break;
                             }
                         }
@@ -1771,25 +1771,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 12;
+                                    validChNum = 12;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 25;
+                                    validChNum = 25;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 50;
+                                    validChNum = 50;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 125;
+                                    validChNum = 125;
                                     break;
                                 default:
-                                    num = 250;
+                                    validChNum = 250;
                                     break;
                             }
                         }
@@ -1797,7 +1797,7 @@ namespace MelviRix.Device.GX
                 }
             }
 
-            return num;
+            return validChNum;
         }
 
         /// <summary>
@@ -1809,7 +1809,7 @@ namespace MelviRix.Device.GX
         /// <param name="mode">The mode.</param>
         private int GetValidMathChannelNum(string unitType, String suffix, IntervalType interval, UnitMeasMode mode)
         {
-            int num = 0;
+            int validChNum = 0;
 
             // Without the /MT option no math channels are usable. The tables follow the same
             // pattern as the communication ones, with 50, 100 and 200 as the Normal-mode limits.
@@ -1819,15 +1819,15 @@ namespace MelviRix.Device.GX
                 {
                     if (unitType == "GP10" || unitType == "GX10")
                     {
-                        num = 50;
+                        validChNum = 50;
                     }
                     else if (suffix == "-1")
                     {
-                        num = 100;
+                        validChNum = 100;
                     }
                     else if (suffix == "-2")
                     {
-                        num = 200;
+                        validChNum = 200;
                     }
                 }
                 else
@@ -1839,25 +1839,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 1;
+                                    validChNum = 1;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 10;
+                                    validChNum = 10;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 25;
+                                    validChNum = 25;
                                     break;
                                 default:
-                                    num = 50;
+                                    validChNum = 50;
                                     break;
                             }
                         }
@@ -1866,25 +1866,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 1;
+                                    validChNum = 1;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 10;
+                                    validChNum = 10;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 20;
+                                    validChNum = 20;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 50;
+                                    validChNum = 50;
                                     break;
                                 default:
-                                    num = 100;
+                                    validChNum = 100;
                                     break;
                             }
                         }
@@ -1893,25 +1893,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 4;
+                                    validChNum = 4;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 10;
+                                    validChNum = 10;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 20;
+                                    validChNum = 20;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 40;
+                                    validChNum = 40;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 100;
+                                    validChNum = 100;
                                     break;
                                 default:
-                                    num = 200;
+                                    validChNum = 200;
                                     break;
                             }
                         }
@@ -1923,25 +1923,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 1;
+                                    validChNum = 1;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 12;
+                                    validChNum = 12;
                                     break;
                                 default:
-                                    num = 25;
+                                    validChNum = 25;
                                     break;
                             }
                         }
@@ -1950,25 +1950,25 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 0;
+                                    validChNum = 0;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 10;
+                                    validChNum = 10;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 25;
+                                    validChNum = 25;
                                     break;
                                 default:
-                                    num = 50;
+                                    validChNum = 50;
                                     break;
                             }
                         }
@@ -1977,32 +1977,32 @@ namespace MelviRix.Device.GX
                             switch (interval)
                             {
                                 case IntervalType.time_1ms:
-                                    num = 1;
+                                    validChNum = 1;
                                     break;
                                 case IntervalType.time_2ms:
-                                    num = 2;
+                                    validChNum = 2;
                                     break;
                                 case IntervalType.time_5ms:
-                                    num = 5;
+                                    validChNum = 5;
                                     break;
                                 case IntervalType.time_10ms:
-                                    num = 10;
+                                    validChNum = 10;
                                     break;
                                 case IntervalType.time_20ms:
-                                    num = 20;
+                                    validChNum = 20;
                                     break;
                                 case IntervalType.time_50ms:
-                                    num = 50;
+                                    validChNum = 50;
                                     break;
                                 default:
-                                    num = 100;
+                                    validChNum = 100;
                                     break;
                             }
                         }
                     }
                 }
             }
-            return num;
+            return validChNum;
         }
 
 
@@ -2075,13 +2075,13 @@ namespace MelviRix.Device.GX
             //! 有効設定は、機器が使用可能なチャンネルは有効、そうでなければ無効
 
             IntervalType master = (IntervalType)(int)(GetMonitorGroupMonitorInterval(MasterMonitorGroupNo) * 1000);
-            int validMathCh = GetValidCommChannelNum(UnitType, UnitSuffixCode, master, measMode);
+            int validCommCh = GetValidCommChannelNum(UnitType, UnitSuffixCode, master, measMode);
 
             int commCh = GetCommChNum();
             // Creates only the missing channels, numbered from C001 upward, until the count
             // reaches the usable number. Channels are never removed, so a later smaller limit only
             // marks the extras invalid.
-            for (int i = commCh; i < validMathCh; i++)
+            for (int i = commCh; i < validCommCh; i++)
             {
                 AddCommChannel((int)(ChannelNoHelper.Convert(String.Format("C{0:000}", i + 1))));
             }
@@ -2092,9 +2092,9 @@ namespace MelviRix.Device.GX
                 GXChannel commChannel = GetCommChannelByIndex(i);
                 if (commChannel != null)
                 {
-                    // Validity depends only on list position, so the first validMathCh channels
+                    // Validity depends only on list position, so the first validCommCh channels
                     // are valid regardless of their channel numbers.
-                    commChannel.Valid = (i < validMathCh);
+                    commChannel.Valid = (i < validCommCh);
                 }
             }
         }
