@@ -64,10 +64,10 @@ namespace MelviRix.Device.GX
             ChInfo.no = chNo;
             Valid = true;
 
-            AlarmHys = new float[4];
-            AlarmDetect = new bool[4];
-            AlarmOutput = new AlarmOutputType[4];
-            AlarmOutputNo = new int[4];
+            AlarmHys = new float[GXDefineUtility.AlarmLevelNum];
+            AlarmDetect = new bool[GXDefineUtility.AlarmLevelNum];
+            AlarmOutput = new AlarmOutputType[GXDefineUtility.AlarmLevelNum];
+            AlarmOutputNo = new int[GXDefineUtility.AlarmLevelNum];
         }
 
         // GX-KPリンク設定値初期化
@@ -82,7 +82,7 @@ namespace MelviRix.Device.GX
             ChInfo.max = 100;
             ChInfo.origMin = 0;
             ChInfo.origMax = 100;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GXDefineUtility.AlarmLevelNum; i++)
             {
                 AlarmHys[i] = 0;
                 // Detection defaults to On for every slot, unlike the other alarm fields, which
@@ -170,7 +170,7 @@ namespace MelviRix.Device.GX
                     ChInfo.alarmTypes[alarmIdx] = GXAlarmHelper.FindAlarmInfo(typeStr).type;
                     // Values are integers scaled by the decimal position, e.g. 1234 with 2
                     // decimals gives 12.34.
-                    ChInfo.alarmValues[alarmIdx] = value / Math.Pow(10.0, (double)GetDeciPos());
+                    ChInfo.alarmValues[alarmIdx] = value / Math.Pow(10.0, GetDeciPos());
                     AlarmDetect[alarmIdx] = (param[6] == "On");
                     AlarmOutputType output = AlarmOutputType.Off;
                     Enum.TryParse<AlarmOutputType>(param[7], true, out output);
@@ -197,8 +197,8 @@ namespace MelviRix.Device.GX
         public virtual string GetAlarmInfo()
         {
             string line = "";
-            double decimalTbl = Math.Pow(10.0, (double)GetDeciPos());
-            for (int i = 0; i < 4; i++)
+            double decimalTbl = Math.Pow(10.0, GetDeciPos());
+            for (int i = 0; i < GXDefineUtility.AlarmLevelNum; i++)
             {
                 short type = ChInfo.alarmTypes[i];
                 // Inverse of the read scaling: 12.34 with 2 decimals becomes 1234, rounded to the
@@ -225,7 +225,7 @@ namespace MelviRix.Device.GX
                 }
 
                 // Joins the four slots with ';', with none after the last.
-                if (i < 3)
+                if (i < GXDefineUtility.AlarmLevelNum - 1)
                 {
                     line += ";";
                 }
@@ -249,9 +249,9 @@ namespace MelviRix.Device.GX
 
                 // Hysteresis is stored only for an index in the 0 to 3 range whose alarm is
                 // already set, so alarm lines must be read first.
-                if(0 <= alarmIdx && alarmIdx < 4 && ChInfo.alarmTypes[alarmIdx] != 0)
+                if(0 <= alarmIdx && alarmIdx < GXDefineUtility.AlarmLevelNum && ChInfo.alarmTypes[alarmIdx] != 0)
                 {
-                    double decimalTbl = Math.Pow(10.0, (double)GetDeciPos());
+                    double decimalTbl = Math.Pow(10.0, GetDeciPos());
                     float value = 0;
                     if (float.TryParse(param[3], out value))
                     {
@@ -270,8 +270,8 @@ namespace MelviRix.Device.GX
         public virtual string GetAlarmHys()
         {
             string line = "";
-            double decimalTbl = Math.Pow(10.0, (double)GetDeciPos());
-            for (int i = 0; i < 4; i++)
+            double decimalTbl = Math.Pow(10.0, GetDeciPos());
+            for (int i = 0; i < GXDefineUtility.AlarmLevelNum; i++)
             {
                 short type = ChInfo.alarmTypes[i];
                 // The hysteresis value is rounded back to an integer using the same decimal
@@ -317,8 +317,7 @@ namespace MelviRix.Device.GX
         protected string GetParamStringValue(string param)
         {
             // 前後のシングルクォーテーションを削除
-            string retStr = StringHelper.TrimSingleQuotationMark(param);
-            return retStr;
+            return StringHelper.TrimSingleQuotationMark(param);
         }
 
         #endregion

@@ -44,7 +44,7 @@ namespace MelviRix.Device.GX
             : base(chNo)
         {
             IsCelsius = isCelsius;
-            ChInfo.type = 4;
+            ChInfo.type = (int)ChType.INS;
             BurnOutValid = true;
         }
 
@@ -117,7 +117,7 @@ namespace MelviRix.Device.GX
             int max = (int)Math.Round(ChInfo.rangeMax * deciTbl);
 
             int deciPos = GetDeciPos();
-            double decimalTbl = Math.Pow(10.0, (double)deciPos);
+            double decimalTbl = Math.Pow(10.0, deciPos);
             int offset = (int)Math.Round(Offset * decimalTbl);
 
             string line = "";
@@ -273,7 +273,7 @@ namespace MelviRix.Device.GX
             ChInfo.max = rangeMax / deciTbl;
             if(inputType == InputType.DI && calcType == ChCalcType.Off)
             {
-                ChInfo.type = 2561;
+                ChInfo.type = (int)ChType.DI;
             }
             else if (calcType == ChCalcType.LogT1 || calcType == ChCalcType.LogT2 || calcType == ChCalcType.LogT3)
             {
@@ -295,7 +295,7 @@ namespace MelviRix.Device.GX
             // This runs after the range is parsed, since GetDeciPos depends on CalcType, InputType
             // and RangeType.
             int decimalPoint = GetDeciPos();
-            double decimalTbl = Math.Pow(10.0, (double)decimalPoint);
+            double decimalTbl = Math.Pow(10.0, decimalPoint);
             int zero = 0;
             int.TryParse(param[7], out zero);
             Offset = zero / decimalTbl;
@@ -326,7 +326,7 @@ namespace MelviRix.Device.GX
             int.TryParse(param[8], out decimalPoint);
             int.TryParse(param[9], out min);
             int.TryParse(param[10], out max);
-            double decimalTbl = Math.Pow(10.0, (double)decimalPoint);
+            double decimalTbl = Math.Pow(10.0, decimalPoint);
             ChInfo.decimalPoint = decimalPoint;
             ChInfo.min = min / decimalTbl;
             ChInfo.max = max / decimalTbl;
@@ -392,7 +392,7 @@ namespace MelviRix.Device.GX
                 // Sets the flag on top of the type already set by the base parse.
                 ChInfo.type |= 1024;
 
-                double decimalTbl = Math.Pow(10.0, (double)decimalPoint);
+                double decimalTbl = Math.Pow(10.0, decimalPoint);
 
                 int zero = 0;
                 int.TryParse(param[7], out zero);

@@ -42,7 +42,7 @@ namespace MelviRix.Device.GX
         public GXChannelAICurrent(int chNo)
             : base(chNo)
         {
-            ChInfo.type = 4;
+            ChInfo.type = (int)ChType.INS;
         }
 
         // GX-KPリンク設定値初期化
@@ -106,7 +106,7 @@ namespace MelviRix.Device.GX
             int max = (int)Math.Round(ChInfo.rangeMax * deciTbl);
 
             int deciPos = GetDeciPos();
-            double decimalTbl = Math.Pow(10.0, (double)deciPos);
+            double decimalTbl = Math.Pow(10.0, deciPos);
             int offset = (int)Math.Round(Offset * decimalTbl);
 
             string line = "";
@@ -193,8 +193,7 @@ namespace MelviRix.Device.GX
         {
             // Always returns a line; this class has no BurnOutValid guard.
             uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)ChInfo.no));
-            string line = string.Format("SBurnOut,{0},{1}", chNo, BurnoutType);
-            return line;
+            return string.Format("SBurnOut,{0},{1}", chNo, BurnoutType);
         }
         #endregion
 
@@ -229,7 +228,7 @@ namespace MelviRix.Device.GX
             ChInfo.max = rangeMax / deciTbl;
             if(inputType == InputType.DI && calcType == ChCalcType.Off)
             {
-                ChInfo.type = 2561;
+                ChInfo.type = (int)ChType.DI;
                 // 温度と違い小数点以下の情報は持たない
                 ChInfo.decimalPoint = 0;
             }
@@ -268,7 +267,7 @@ namespace MelviRix.Device.GX
             int.TryParse(param[8], out decimalPoint);
             int.TryParse(param[9], out min);
             int.TryParse(param[10], out max);
-            double decimalTbl = Math.Pow(10.0, (double)decimalPoint);
+            double decimalTbl = Math.Pow(10.0, decimalPoint);
             ChInfo.decimalPoint = decimalPoint;
             ChInfo.min = min / decimalTbl;
             ChInfo.max = max / decimalTbl;

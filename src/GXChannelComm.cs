@@ -63,8 +63,8 @@ namespace MelviRix.Device.GX
                     // Raw values are scaled integers, e.g. decimalPoint 2 with min -500 and max
                     // 12345 gives -5.00 and 123.45.
                     double factor = Math.Pow(10, decimalPoint);
-                    this.ChInfo.min = (double)min / factor;
-                    this.ChInfo.max = (double)max / factor;
+                    this.ChInfo.min = min / factor;
+                    this.ChInfo.max = max / factor;
 
                     this.ChInfo.decimalPoint = decimalPoint;
                 }
@@ -121,10 +121,8 @@ namespace MelviRix.Device.GX
             string tagNo = this.ChInfo.tagNo;
             uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)this.ChInfo.no));
 
-            string line = string.Format("STagCom,{0},'{1}','{2}'",
+            return string.Format("STagCom,{0},'{1}','{2}'",
                 chNo, comment, tagNo);
-
-            return line;
         }
         public override string GetAlarmInfo()
         {

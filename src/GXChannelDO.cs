@@ -122,8 +122,7 @@ namespace MelviRix.Device.GX
         }
         public override string GetAlarmInfo()
         {
-            string line = "";
-            return line;
+            return "";
         }
 
         /// <summary>

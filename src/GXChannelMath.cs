@@ -57,8 +57,8 @@ namespace MelviRix.Device.GX
                     double factor = Math.Pow(10, decimalPoint);
                     // The range arrives as scaled integers, e.g. decimalPoint 1 with -1000 and
                     // 5000 gives -100.0 to 500.0.
-                    this.ChInfo.origMin = (double)min / factor;
-                    this.ChInfo.origMax = (double)max / factor;
+                    this.ChInfo.origMin = min / factor;
+                    this.ChInfo.origMax = max / factor;
                     // The allowed limits follow the scaled bounds -9999999 to 99999999, so at
                     // decimalPoint 1 they are -999999.9 to 9999999.9.
                     this.ChInfo.rangeMin = -9999999.0 / factor;
@@ -111,10 +111,8 @@ namespace MelviRix.Device.GX
             string tagNo = this.ChInfo.tagNo;
             uint chNo = ChannelNoHelper.ConvertFromFullStr(ChannelNoHelper.Convert((uint)this.ChInfo.no));
 
-            string line = string.Format("STagMath,{0},'{1}','{2}'",
+            return string.Format("STagMath,{0},'{1}','{2}'",
                 chNo, comment, tagNo);
-
-            return line;
         }
         public override string GetAlarmInfo()
         {

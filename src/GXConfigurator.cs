@@ -1550,15 +1550,15 @@ namespace MelviRix.Device.GX
 			}
             if (dataLength >= 86400)
             {
-                strLen = ((int)(dataLength / 86400)).ToString() + "day";
+                strLen = (dataLength / 86400).ToString() + "day";
             }
             else if (dataLength >= 3600)
             {
-                strLen = ((int)(dataLength / 3600)).ToString() + "h";
+                strLen = (dataLength / 3600).ToString() + "h";
             }
             else if (dataLength >= 60)
             {
-                strLen = ((int)(dataLength / 60)).ToString() + "min";
+                strLen = (dataLength / 60).ToString() + "min";
             }
             else if (dataLength >= 1)
             {
@@ -3584,17 +3584,12 @@ namespace MelviRix.Device.GX
 		private int GetMainVersionNo(string version)
 		{
 			int mainVersion = 0;
-            int fix = 0;
             if (version.Length > 1 && version[0] == 'R')
             {
                 string[] ss = version.Substring(1).Split('.');
                 if (ss.Length > 0)
                 {
                     int.TryParse(ss[0], out mainVersion);
-                }
-                if (ss.Length > 1)
-                {
-                    int.TryParse(ss[1], out fix);
                 }
             }
 

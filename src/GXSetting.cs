@@ -90,11 +90,11 @@ namespace MelviRix.Device.GX
             // unit typed GX90EX.
             if (unitNo == 0)
             {
-                this.moduleType = MelviRix.Device.GX.ModuleType.GM10;
+                this.moduleType = ModuleType.GM10;
             }
             else
             {
-                this.moduleType = MelviRix.Device.GX.ModuleType.GX90EX;
+                this.moduleType = ModuleType.GX90EX;
             }
         }
 

@@ -989,7 +989,6 @@ namespace MelviRix.Device.GX
                     GXChannel channel = module.GetOutputChannel(j);
                     if (channel != null)
                     {
-                        ChannelInfo chInfo = (ChannelInfo)channel.ChInfo.Clone();
                         if (channel.IsUsed()) 
                         {
                             count++;
